@@ -252,6 +252,17 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.ConfigurationSer
         }
     }
     
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="ConfigurationServiceReference.IConfigurationService")]
+    public interface IConfigurationService {
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IConfigurationService/GetConfigurationString", ReplyAction="http://tempuri.org/IConfigurationService/GetConfigurationStringResponse")]
+        string GetConfigurationString(string pcc, string clientId, string countryCode, string smartpointVersion);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IConfigurationService/GetConfiguration", ReplyAction="http://tempuri.org/IConfigurationService/GetConfigurationResponse")]
+        Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.ConfigurationServiceReference.GetConfigurationResponse GetConfiguration(Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.ConfigurationServiceReference.GetConfigurationRequest request);
+    }
+    
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class ConfigurationServiceClient : System.ServiceModel.ClientBase<Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.ConfigurationServiceReference.IConfigurationService>, Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.ConfigurationServiceReference.IConfigurationService {

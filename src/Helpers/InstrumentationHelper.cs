@@ -66,6 +66,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                 // This must be set first, because every path helper combines with
                 // applicationLocation and Path.Combine throws on null.
                 applicationLocation = Path.Combine(LocalAppDataFolder.FullName, "0005.00.ConfigurationServiceClient");
+                Directory.CreateDirectory(applicationLocation);
 
                 if (File.Exists(GetXMLFilePath()))
                 {

@@ -24,6 +24,8 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
     using Fenvato.Smartpoint.Properties;
     using Fenvato.TravelData;
     using Window = System.Windows.Window;
+    using Resources = Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Properties.Resources;
+    using Settings = Fenvato.Smartpoint.Properties.Settings;
 
     /// <summary>
     /// the connection plugin detail in gateway 

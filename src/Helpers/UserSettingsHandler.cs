@@ -9,7 +9,6 @@ using System.Windows;
 using System.Xml.Linq;
 using Fenvato.Smartpoint.Common;
 using Fenvato.Smartpoint.Controls;
-using Fenvato.Smartpoint.Exceptions;
 using Fenvato.Smartpoint.Helpers;
 using Fenvato.Smartpoint.Helpers.UI;
 using Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.ConfigurationServiceReference;
