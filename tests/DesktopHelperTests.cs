@@ -8,6 +8,11 @@ namespace ConfigurationServiceClient.Tests
 {
     public class DesktopHelperTests
     {
+        public DesktopHelperTests()
+        {
+            TestHost.Reset();
+        }
+
         [Fact]
         public void KillProcessGalileoEndsTheProcessNamedInTheHandleFile()
         {
