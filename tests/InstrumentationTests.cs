@@ -41,14 +41,14 @@ namespace ConfigurationServiceClient.Tests
             using (new Program(uploads))
             {
                 CoreHelper.Instance.RaiseSmartpointReady();
-                for (var i = 0; i < 100 && Directory.GetFiles(uploads).Length == 0; i++)
+                for (var i = 0; i < 100 && Directory.GetFiles(uploads, "*.zip").Length == 0; i++)
                 {
                     Thread.Sleep(100);
                 }
             }
 
             XElement counter;
-            using (var zip = ZipFile.Read(Directory.GetFiles(uploads).Single()))
+            using (var zip = ZipFile.Read(Directory.GetFiles(uploads, "*.zip").Single()))
             using (var values = zip.Entries.Single(e => e.FileName.EndsWith("values.xml")).OpenReader())
             {
                 counter = XDocument.Load(values).Descendants("counter").Single();

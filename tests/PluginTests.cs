@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Concurrent;
-using System.IO;
 using Fenvato.Smartpoint.Helpers.Core;
 using StandInServices;
 using Xunit;

@@ -14,9 +14,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
         /// </summary>
         internal enum ShowWindowCommands
         {
-            Hide = 0,
-            Normal = 1,
-            Show = 5
+            Hide = 0
         }
 
         [DllImport("kernel32", CharSet = CharSet.Ansi)]

@@ -147,10 +147,16 @@ namespace Fenvato.Smartpoint.Helpers.UI
             Console.WriteLine(message);
         }
 
+        /// <summary>
+        /// The stand-in keeps no window locations.
+        /// </summary>
         public void SaveWindowLocations(string name, ISmartTerminalWindow window)
         {
         }
 
+        /// <summary>
+        /// The stand-in holds no lock file.
+        /// </summary>
         public void DeleteFileLock()
         {
         }

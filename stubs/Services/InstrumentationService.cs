@@ -21,10 +21,12 @@ namespace StandInServices
         protected override void Handle(HttpListenerContext context)
         {
             var path = Path.Combine(this.folder, (Directory.GetFiles(this.folder, "*.zip").Length + 1) + ".zip");
-            using (var file = File.Create(path))
+            using (var file = File.Create(path + ".part"))
             {
                 context.Request.InputStream.CopyTo(file);
             }
+
+            File.Move(path + ".part", path);
 
             Console.WriteLine("instrumentation: received {0}", path);
         }
