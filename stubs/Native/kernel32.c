@@ -47,25 +47,34 @@ static char *read_file(const char *path)
     return text;
 }
 
-/* Whether the line opens the section named. */
-static int is_section(char *line, const char *section, int *is_header)
+/* Whether the length characters of text give the name, spaces around them and case aside. */
+static int names(const char *text, size_t length, const char *name)
 {
-    char *name = trim(line), *close;
-    *is_header = name[0] == '[' && (close = strchr(name, ']')) != NULL;
-    if (!*is_header)
-        return 0;
-    *close = '\0';
-    return strcasecmp(trim(name + 1), section) == 0;
+    while (length && isspace((unsigned char)*text)) {
+        text++;
+        length--;
+    }
+    while (length && isspace((unsigned char)text[length - 1]))
+        length--;
+    return length == strlen(name) && strncasecmp(text, name, length) == 0;
 }
 
-/* The value of the key when the line sets it, else NULL. */
-static char *key_value(char *line, const char *key)
+/* 1 when the line is the header of the section named, 0 for another header, -1 for no header. */
+static int header(const char *line, const char *section)
 {
-    char *equals = strchr(line, '=');
-    if (!equals)
-        return NULL;
-    *equals = '\0';
-    return strcasecmp(trim(line), key) == 0 ? trim(equals + 1) : NULL;
+    const char *close;
+    while (isspace((unsigned char)*line))
+        line++;
+    if (*line != '[' || !(close = strchr(line, ']')))
+        return -1;
+    return names(line + 1, close - line - 1, section);
+}
+
+/* Where the value starts when the line sets the key, else NULL. */
+static const char *sets(const char *line, const char *key)
+{
+    const char *equals = strchr(line, '=');
+    return equals && names(line, equals - line, key) ? equals + 1 : NULL;
 }
 
 /* Copies the value found, or the default, into a buffer of size characters: at most size - 1
@@ -74,17 +83,14 @@ int GetPrivateProfileString(const char *section, const char *key, const char *fa
                             char *buffer, int size, const char *path)
 {
     char *file_path = unix_path(path), *text = read_file(file_path), *line, *found = NULL;
-    int in_section = 0, is_header, length;
+    int in_section = 0, length;
     const char *value;
     for (line = text ? strtok(text, "\r\n") : NULL; line && !found; line = strtok(NULL, "\r\n")) {
-        char copy[4096];
-        strncpy(copy, line, sizeof copy - 1);
-        copy[sizeof copy - 1] = '\0';
-        int opens = is_section(copy, section, &is_header);
-        if (is_header)
-            in_section = opens;
-        else if (in_section)
-            found = key_value(line, key);
+        int kind = header(line, section);
+        if (kind >= 0)
+            in_section = kind;
+        else if (in_section && (value = sets(line, key)))
+            found = trim((char *)value);
     }
     value = found ? found : (fallback ? fallback : "");
     length = size > 0 ? (int)strlen(value) : 0;
@@ -103,22 +109,18 @@ int GetPrivateProfileString(const char *section, const char *key, const char *fa
 int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
 {
     char *file_path = unix_path(path), *text = read_file(file_path), *line;
-    int in_section = 0, written = 0, is_header;
+    int in_section = 0, written = 0;
     FILE *out = fopen(file_path, "wb");
     if (out) {
         for (line = text ? strtok(text, "\r\n") : NULL; line; line = strtok(NULL, "\r\n")) {
-            char copy[4096];
-            strncpy(copy, line, sizeof copy - 1);
-            copy[sizeof copy - 1] = '\0';
-            int opens = is_section(copy, section, &is_header);
-            if (is_header && in_section && !written) {
-                fprintf(out, "%s=%s\r\n", key, value);
-                written = 1;
-            }
-            if (is_header)
-                in_section = opens;
-            strcpy(copy, line);
-            if (in_section && !is_header && key_value(copy, key)) {
+            int kind = header(line, section);
+            if (kind >= 0) {
+                if (in_section && !written) {
+                    fprintf(out, "%s=%s\r\n", key, value);
+                    written = 1;
+                }
+                in_section = kind;
+            } else if (in_section && sets(line, key)) {
                 if (!written)
                     fprintf(out, "%s=%s\r\n", key, value);
                 written = 1;
