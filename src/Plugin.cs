@@ -34,6 +34,11 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient
         private DispatcherTimer captureSettingsWindowTimer;
 
         /// <summary>
+        /// The Settings Window whose Closing event restarts the timer, so that it is handled once.
+        /// </summary>
+        private object settingsWindowWithClosingHandler;
+
+        /// <summary>
         /// Registers the plugin event handlers.
         /// </summary>
         public override void Execute()
@@ -61,11 +66,15 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient
             var window = UIHelper.Instance.SmartpointWindows.FirstOrDefault(x => x.SmartWindowID == "APP_SETTINGS");
             if (window != null)
             {
-                window.Closing += (w, n) =>
-                    {
-                        TvlprHelpers.Tracing.LogInformation(string.Format("{0} captureSettingsWindowTimer started, HideGalileoChanged value: '{1}'", Resources.PLUGINNAME, Settings.Default.HideGalileoChanged.ToString()));
-                        this.captureSettingsWindowTimer.Start();
-                    };
+                if (window != this.settingsWindowWithClosingHandler)
+                {
+                    this.settingsWindowWithClosingHandler = window;
+                    window.Closing += (w, n) =>
+                        {
+                            TvlprHelpers.Tracing.LogInformation(string.Format("{0} captureSettingsWindowTimer started, HideGalileoChanged value: '{1}'", Resources.PLUGINNAME, Settings.Default.HideGalileoChanged.ToString()));
+                            this.captureSettingsWindowTimer.Start();
+                        };
+                }
 
                 UIHelper.Instance.CurrentTEControl.Dispatcher.Invoke(DispatcherPriority.Background, new Action(
                     () =>

@@ -25,9 +25,9 @@ namespace ConfigurationServiceClient.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(handleFile));
                 File.WriteAllLines(handleFile, new[] { "0", process.Id.ToString() });
                 new GalileoDesktopHelper().KillProcessGalileo();
-                File.Delete(handleFile);
 
                 Assert.True(process.WaitForExit(5000));
+                Assert.False(File.Exists(handleFile));
             }
         }
 

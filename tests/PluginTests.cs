@@ -32,7 +32,7 @@ namespace ConfigurationServiceClient.Tests
             }
 
             Assert.Equal("14", TestHost.Saved("fontsize"));
-            Assert.Equal("de", TestHost.Saved("keyboardlayout"));
+            Assert.Equal("de-CH", TestHost.Saved("keyboardlayout"));
         }
 
         [Fact]

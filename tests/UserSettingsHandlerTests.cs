@@ -23,12 +23,12 @@ namespace ConfigurationServiceClient.Tests
         [Fact]
         public void UnknownOrUnparsableSettingIsReportedAndSkippedWhileOthersApply()
         {
-            Assert.True(this.Update("unknownsetting", "1", "fontsize", "big", "keyboardlayout", "fr"));
+            Assert.True(this.Update("unknownsetting", "1", "fontsize", "big", "keyboardlayout", "fr-CA"));
 
             Assert.Contains("unknownsetting : " + Resources.SETTINGUPDATEDNOTEXISTS, this.report.ToString());
             Assert.Contains("fontsize : " + Resources.SETTINGUPDATEDTOERROR + " 'big'", this.report.ToString());
             Assert.Equal("10", TestHost.Saved("fontsize"));
-            Assert.Equal("fr", TestHost.Saved("keyboardlayout"));
+            Assert.Equal("fr-CA", TestHost.Saved("keyboardlayout"));
         }
 
         [Fact]

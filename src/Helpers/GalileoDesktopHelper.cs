@@ -20,8 +20,8 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
             var desktop = GalileoDesktop.Instance;
             var galileoDesktopWindowHandler = desktop.GetMainHandle();
             var processid = desktop.GetProcessId(galileoDesktopWindowHandler);
-            // Handle and id are recorded only when both are positive. The file is never
-            // overwritten, so the first values stay until it is removed.
+            // Handle and id are recorded only when both are positive. Each record replaces the
+            // last, so the file names the desktop as it runs now.
             if(galileoDesktopWindowHandler > 0 && processid > 0)
             {
                 CreateFileviewpointhandle(galileoDesktopWindowHandler, processid);
@@ -58,8 +58,10 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                     KillProcessById(Int32.Parse(txtGalileoProcessId[1].Trim()));
 	            }
 
-                // The named processes are ended only when the handle file exists.
+                // The named processes are ended only when the handle file exists. The file is
+                // removed once read, so a later close never ends a process by an old id.
                 KillViewPointProcesses();
+                File.Delete(path);
             }
         }
 
@@ -97,15 +99,12 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
         private void CreateFileviewpointhandle(int galileoDesktopWindowHandler, int processid)
         {
             var path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create) + @"\Fenvato\Smartpoint\viewpointhandle.txt";
-            if (!File.Exists(path))
+            File.Create(path).Dispose();
+            using (TextWriter tw = new StreamWriter(path))
             {
-                File.Create(path).Dispose();
-                using (TextWriter tw = new StreamWriter(path))
-                {
-                    tw.WriteLine(galileoDesktopWindowHandler.ToString());
-                    tw.WriteLine(processid.ToString());
-                    tw.Close();
-                }
+                tw.WriteLine(galileoDesktopWindowHandler.ToString());
+                tw.WriteLine(processid.ToString());
+                tw.Close();
             }
         }
 

@@ -98,7 +98,11 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
             }
             finally
             {
-                DeleteZipFile();
+                // applicationLocation is still null when the data folder could not be found.
+                if (applicationLocation != null)
+                {
+                    DeleteZipFile();
+                }
             }
 		}
 
@@ -169,6 +173,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
 				{
 					assemblyVersion = new Version(regValueVersion);
 				}
+				registryKey.Close();
 			}
 			return assemblyVersion.ToString();
 		}

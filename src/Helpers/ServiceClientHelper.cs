@@ -211,6 +211,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                 {
                     currentSmartpointVersion = new Version(keyVersion);
                 }
+                productRegistryKey.Close();
             }
 
             return currentSmartpointVersion;
@@ -239,6 +240,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                 {
                     result = keyVersion;
                 }
+                productRegistryKey.Close();
             }
 
             return result;
@@ -394,15 +396,20 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                             }
                         }
 
-                        // This is subscribed on every update that hides the desktop, so each
-                        // subscription adds one more call to kill the desktop process when
-                        // Smartpoint closes.
-                        CoreHelper.Instance.OnSmartpointClose += new EventHandler<CoreHelperEventArgs>(this.Onclose);
+                        // This is subscribed on every update that hides the desktop; the earlier
+                        // subscription is removed first, so the desktop process is killed once
+                        // when Smartpoint closes.
+                        CoreHelper.Instance.OnSmartpointClose -= new EventHandler<CoreHelperEventArgs>(Onclose);
+                        CoreHelper.Instance.OnSmartpointClose += new EventHandler<CoreHelperEventArgs>(Onclose);
 
                         //// Set timer to desktop to visible on SP close, this will help in case SP crashed or exited without 
                         /// unhandling some interprocess calls or timers
                         //// In decide timer interval we have chosen 0.1s as optimal value since it ain't that cps consuming on the system.
                         //// Setting it to less will consume more processing power
+                        if (timerHideGalileoOnCloseSP != null)
+                        {
+                            timerHideGalileoOnCloseSP.Stop();
+                        }
                         timerHideGalileoOnCloseSP = new DispatcherTimer();
                         // One tick is 100 nanoseconds, so 1,000,000 ticks gives the 0.1 second
                         // interval, which is ten checks each second for as long as the timer runs.
@@ -570,7 +577,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
         /// </summary>
         /// <param name="sender">Sender</param>
         /// <param name="e">Instance of CoreHelperEventArgs</param>
-        private void Onclose(object sender, CoreHelperEventArgs e)
+        private static void Onclose(object sender, CoreHelperEventArgs e)
         {
             var gdHelper = new GalileoDesktopHelper();
             // Smartpoint closing also ends the desktop process that was hidden at startup.

@@ -166,10 +166,10 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
 
                                                          if ( thisSetting != null)
                                                          {
-                                                             // The stored copy is lowercased and trimmed, so the
-                                                             // checks below can compare against lowercase
-                                                             // literals such as "hidedesktop", "true" and
-                                                             // "false".
+                                                             // The stored copy's name and type are lowercased and
+                                                             // trimmed, so the checks below can compare against
+                                                             // lowercase literals such as "hidedesktop". The value
+                                                             // is only trimmed: its case is kept for text settings.
                                                              settingsToUpdate.Add(new ConfigurationSetting
                                                                                       {
                                                                                           SettingName =
@@ -179,8 +179,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                                                                                               o.SettingType.ToLowerInvariant().
                                                                                               Trim(),
                                                                                           SettingValue =
-                                                                                              o.SettingValue.ToLowerInvariant().
-                                                                                              Trim()
+                                                                                              o.SettingValue.Trim()
                                                                                       }
                                                                  );
 
@@ -272,6 +271,10 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                                 Fenvato.Smartpoint.Properties.Settings.Default.Save();
                                 Fenvato.Smartpoint.Properties.Settings.Default.Reload();
                             }
+                        }
+                        else
+                        {
+                            errors = true;
                         }
 
 
