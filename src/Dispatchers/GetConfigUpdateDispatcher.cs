@@ -118,8 +118,8 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Dispatchers
 
         private string GetConfigFilePath()
         {
-            var executingFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            var configFile = Path.Combine(executingFile, @"0005.00.ConfigurationServiceClient.config");
+            var executingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            var configFile = Path.Combine(executingDirectory, @"0005.00.ConfigurationServiceClient.config");
             return configFile;
         }
     }

@@ -52,10 +52,10 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
             var path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create) + @"\Fenvato\Smartpoint\viewpointhandle.txt";
             if (File.Exists(path))
             {
-                var txtGalileoProcessId = File.ReadAllLines(path);
-                if (txtGalileoProcessId.Length > 1)
+                var handleFileLines = File.ReadAllLines(path);
+                if (handleFileLines.Length > 1)
 	            {
-                    KillProcessById(Int32.Parse(txtGalileoProcessId[1].Trim()));
+                    KillProcessById(Int32.Parse(handleFileLines[1].Trim()));
 	            }
 
                 // The named processes are ended only when the handle file exists. The file is
@@ -83,8 +83,8 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
 
             if (File.Exists(filePath))
             {
-                var brGalInfo = new IniHelper(filePath);
-                var viewpointPath = brGalInfo.IniReadValue("Focalpoint", "SWDIR");
+                var winIni = new IniHelper(filePath);
+                var viewpointPath = winIni.IniReadValue("Focalpoint", "SWDIR");
                 viewpointPath += "viewpoint.exe";
                 if (!string.IsNullOrEmpty(viewpointPath) && File.Exists(viewpointPath))
                 {
@@ -141,13 +141,13 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
             {
                 // Filtering by session leaves processes in other sessions on the same machine
                 // untouched. Only the first match is ended.
-                var smartPointProcess = Process.GetProcessesByName(processName).Where(p => p.SessionId == currentSessionId).FirstOrDefault();
-                if (smartPointProcess != null)
+                var process = Process.GetProcessesByName(processName).Where(p => p.SessionId == currentSessionId).FirstOrDefault();
+                if (process != null)
                 {
-                    smartPointProcess.Kill();
+                    process.Kill();
                     // Blocks until the process exits, so the next name in the list is handled only
                     // after this one is gone.
-                    smartPointProcess.WaitForExit();
+                    process.WaitForExit();
                 }
             }
             catch(Exception exception)

@@ -147,13 +147,13 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
 		{
 			// Only the first attribute returned is used, and it is cast to
 			// SmartPointPluginAttribute.
-			var attributes = (SmartPointPluginAttribute)plugin.GetType().GetCustomAttributes(true).FirstOrDefault();
+			var attribute = (SmartPointPluginAttribute)plugin.GetType().GetCustomAttributes(true).FirstOrDefault();
             // With no attribute, the empty Guid is used. Format "N" writes 32 hex digits with no
             // hyphens.
-            if (attributes == null)
+            if (attribute == null)
 				return Guid.Empty.ToString("N");
 			else
-				return attributes.Guid.ToString("N");
+				return attribute.Guid.ToString("N");
 		}
 
 		private static string GetInstalledSmartPointVersion()

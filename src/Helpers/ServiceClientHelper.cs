@@ -227,7 +227,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
             // LaunchCheckForSmartpointProcess then skips the launch.
             string result = string.Empty;
 
-            // Obtain the version from the registry
+            // Obtain the install directory from the registry
             var productRegistryKey =
                 UserSettingsHandler.Instance.IsPreview ?
                                                         Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Fenvato\Smartpoint.Preview", false) :
@@ -235,10 +235,10 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
 
             if (productRegistryKey != null)
             {
-                var keyVersion = (string)productRegistryKey.GetValue("InstallDir");
-                if (!string.IsNullOrEmpty(keyVersion))
+                var keyInstallDir = (string)productRegistryKey.GetValue("InstallDir");
+                if (!string.IsNullOrEmpty(keyInstallDir))
                 {
-                    result = keyVersion;
+                    result = keyInstallDir;
                 }
                 productRegistryKey.Close();
             }
@@ -435,7 +435,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
         {
             try
             {
-                Process pocess = new Process()
+                Process process = new Process()
                 {
                     StartInfo = new ProcessStartInfo()
                     {
@@ -445,7 +445,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                     }
                 };
 
-                pocess.Start();
+                process.Start();
             }
             catch (Exception ex)
             {
@@ -467,10 +467,10 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                 if (windows.Collection.Any(w => w.Title.IndexOf("Galileo Desktop", StringComparison.Ordinal) == 0 || w.Title.IndexOf("Viewpoint", StringComparison.Ordinal) == 0))
                 {
                     /// Hide all windows with desktop title
-                    var gdHelper1 = new GalileoDesktopHelper();
+                    var gdHelper = new GalileoDesktopHelper();
                     // This hides the window whose handle was kept from the first Hide call, so a
                     // desktop window that reappears is hidden again on each tick.
-                    gdHelper1.Hide(this.galileoDesktopWindowHandler);
+                    gdHelper.Hide(this.galileoDesktopWindowHandler);
                 }
             }
         }

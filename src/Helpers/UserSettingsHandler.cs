@@ -402,15 +402,15 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                 foreach (var settings in applicationSettings)
                 {
                     var settingsList = settings.Descendants("setting");
-                    foreach (var siteSetting in settingsList)
+                    foreach (var settingElement in settingsList)
                     {
-                        var isIt = siteSetting.Attribute("name").Value;
-                        if (isIt == settingName)
+                        var name = settingElement.Attribute("name").Value;
+                        if (name == settingName)
                         {
-                            var thisSetting = siteSetting.Descendants("value").FirstOrDefault();
-                            if (thisSetting != null)
+                            var valueElement = settingElement.Descendants("value").FirstOrDefault();
+                            if (valueElement != null)
                             {
-                                return thisSetting.Value.ToLower() == "true";
+                                return valueElement.Value.ToLower() == "true";
                             }
                         }
                     }
@@ -468,20 +468,20 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                 foreach (var xElement in applicationSettings)
                 {
                     var settingsList = xElement.Descendants("setting");
-                    foreach (var siteSetting in settingsList)
+                    foreach (var settingElement in settingsList)
                     {
-                        var nameAttribute = siteSetting.Attribute("name");
+                        var nameAttribute = settingElement.Attribute("name");
                         if (nameAttribute != null)
                         {
-                            var valueSetting = siteSetting.Descendants("value").FirstOrDefault();
-                            if (valueSetting != null)
+                            var valueElement = settingElement.Descendants("value").FirstOrDefault();
+                            if (valueElement != null)
                             {
                                 try
                                 {
                                     settings.Add(new ConfigurationSetting
                                     {
                                         SettingName = nameAttribute.Value,
-                                        SettingValue = valueSetting.Value
+                                        SettingValue = valueElement.Value
                                         , SettingType = Smartpoint.Properties.Settings.Default[nameAttribute.Value].GetType().Name.ToLowerInvariant()
                                     });
                                 }
@@ -669,8 +669,8 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                     var settingsxmlFilePath = this.userConfigurationSettingsPath;
                     if (!File.Exists(settingsxmlFilePath))
                     {
-                        var executingFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                        if (executingFile != null) { settingsxmlFilePath = Path.Combine(executingFile, @"Fenvato.Smartpoint.config"); }
+                        var executingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                        if (executingDirectory != null) { settingsxmlFilePath = Path.Combine(executingDirectory, @"Fenvato.Smartpoint.config"); }
                         else
                         {
                             Tracing.LogWarning(string.Format("{0} Error loading settings file", Resources.PLUGINNAME));
