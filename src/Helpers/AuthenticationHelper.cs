@@ -41,7 +41,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
 
                 // Obtains the authentication service endpoint in the config file
                 string authenticationUrl = configFile.Element("configuration").Element("AuthenticationRequestRequestBaseUri").Attribute("url").Value;
-                Tracing.LogInformation(String.Format("{0} Authentication service endpoint: {1}", Resources.PLUGINNAME, authenticationUrl.ToString()));
+                Tracing.LogInformation(String.Format("{0} Authentication service endpoint: {1}", Resources.PLUGINNAME, authenticationUrl));
                 string response = wc.DownloadString(authenticationUrl + userInfo);
 
                 JsonDataAccess<MarketplaceUserData> da = new JsonDataAccess<MarketplaceUserData>();

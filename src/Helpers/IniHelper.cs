@@ -32,7 +32,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
             var temp = new StringBuilder(255);
             // A missing section or key yields an empty string; values longer than 254 characters
             // come back truncated.
-            int i = NativeMethods.GetPrivateProfileString(section, key, string.Empty, temp, 255, this.path);
+            NativeMethods.GetPrivateProfileString(section, key, string.Empty, temp, 255, this.path);
             return temp.ToString();
         }
     }

@@ -441,7 +441,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                     {
                         FileName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ConfigurationServiceClient.exe"),
                         UseShellExecute = false,
-                        Arguments = string.Format("{0} {1}", System.Diagnostics.Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture), "\"" + Process.GetCurrentProcess().MainModule.FileName + "\"")
+                        Arguments = string.Format("{0} {1}", Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture), "\"" + Process.GetCurrentProcess().MainModule.FileName + "\"")
                     }
                 };
 

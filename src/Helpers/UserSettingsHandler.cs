@@ -354,7 +354,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
             {
                 // GetEntryAssembly can return null when the process is hosted from unmanaged code.
                 // The resulting exception falls to the catch and yields false.
-                var directory = Path.GetDirectoryName((Assembly.GetEntryAssembly()).Location) ?? string.Empty;
+                var directory = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) ?? string.Empty;
                 var fullPath = Path.Combine(directory, InstallInfoFileName);
 
                 if (File.Exists(fullPath))
@@ -445,8 +445,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
         /// <returns></returns>
         private static string GetSmartpointVersionFolder(bool isPreview)
         {
-            var version = isPreview ? SmartpointPreviewApplicationFolder : SmartpointApplicationFolder;
-            return version;
+            return isPreview ? SmartpointPreviewApplicationFolder : SmartpointApplicationFolder;
         }
 
         /// <summary>
@@ -525,7 +524,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                 foreach (var setting in settings)
                 {
 
-                    if (!(Smartpoint.Properties.Settings.Default[setting.Key].ToString() == setting.Value.ToString()))
+                    if (Smartpoint.Properties.Settings.Default[setting.Key].ToString() != setting.Value.ToString())
                     {
 
                         // Only hideDesktop and useManagedCommunications can ask for a restart.
