@@ -28,11 +28,10 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
         /// </summary>
         internal string IniReadValue(string section, string key)
         {
-            // Capacity must match the size passed below.
             var temp = new StringBuilder(255);
             // A missing section or key yields an empty string; values longer than 254 characters
             // come back truncated.
-            NativeMethods.GetPrivateProfileString(section, key, string.Empty, temp, 255, this.path);
+            NativeMethods.GetPrivateProfileString(section, key, string.Empty, temp, temp.Capacity, this.path);
             return temp.ToString();
         }
     }

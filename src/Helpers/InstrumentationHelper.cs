@@ -204,7 +204,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
 					{
 						var buffer = new byte[1024];
 						var bytesRead = 0;
-						while ((bytesRead = sendingFileStream.Read(buffer, 0, 1024)) > 0)
+						while ((bytesRead = sendingFileStream.Read(buffer, 0, buffer.Length)) > 0)
 						{
 							requestStream.Write(buffer, 0, bytesRead);
 						}
