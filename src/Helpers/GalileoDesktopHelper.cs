@@ -61,7 +61,7 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
                 // The named processes are ended only when the handle file exists. The file is
                 // removed once read, so a later close never ends a process by an old id.
                 KillViewPointProcesses();
-                File.Delete(path);
+                DeleteFile();
             }
         }
 
