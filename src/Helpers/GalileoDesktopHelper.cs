@@ -99,7 +99,6 @@ namespace Fenvato.Smartpoint.Plugins.ConfigurationServiceClient.Helpers
         private void CreateFileviewpointhandle(int galileoDesktopWindowHandler, int processid)
         {
             var path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create) + @"\Fenvato\Smartpoint\viewpointhandle.txt";
-            File.Create(path).Dispose();
             using (TextWriter tw = new StreamWriter(path))
             {
                 tw.WriteLine(galileoDesktopWindowHandler.ToString());
